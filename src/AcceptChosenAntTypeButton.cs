@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace AntWar
+{
+    [AddComponentMenu("AntWar/UI/Screen/Main Menu/Accept Chosen Ant Type Button")]
+    public class AcceptChosenAntTypeButton : MonoBehaviour
+    {
+        /// <summary>
+        /// Starts a new game with the selected type and records the choice for analytics.
+        /// </summary>
+        private void OnPress()
+        {
+            Game.StartNew(ChooseAntTypeSelector.Instance.ChosenAntType);
+            GA.API.Design.NewEvent("Player:AntType:" + ChooseAntTypeSelector.Instance.ChosenAntType);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+namespace AnimationOrTween
+{
+	/// <summary>
+	/// The signed values let Direction act as a sign, with Toggle as zero.
+	/// </summary>
+	public enum Direction { Reverse = -1, Toggle = 0, Forward = 1, }
+	public enum DisableCondition { DisableAfterReverse = -1, DoNotDisable = 0, DisableAfterForward = 1, }
+	public enum EnableCondition { DoNothing = 0, EnableThenPlay = 1, }
+}
