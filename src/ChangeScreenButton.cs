@@ -1,4 +1,4 @@
-using AntGUI;
+using static AntWar.AntGUI;
 using UnityEngine;
 
 namespace AntWar

@@ -31,7 +31,7 @@ namespace AntWar
             switch (Player.Current.CanMoveNestTo(locationName))
             {
                 case CanMoveNestResult.Yes:
-                case CanMoveNestResult.IsCurrentLocation:
+                case CanMoveNestResult.AlreadyThere:
                     _sprite.color = Color.white;
                     break;
                 default:

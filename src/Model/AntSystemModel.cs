@@ -235,7 +235,7 @@ namespace AntWar.Model {
 		/// Grows or shrinks every record's modifier array to the current event count. Resize takes
 		/// the array by ref, so the possibly new array has to be assigned back to the record.
 		/// </summary>
-		private void AddEventChanceModifier<T>(IReadOnlyList<T> collection)
+		private void AddEventChanceModifier<T>(ObjectModel.IReadOnlyList<T> collection)
 			where T : EventChanceModifierRecord
 		{
 			int nextSize = Events.Count;

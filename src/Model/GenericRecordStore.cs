@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace AntWar.Model {
 	public abstract class GenericRecordStore<TKey, TRecord>
-	: ScriptableObject, IReadOnlyList<TRecord>, IEnumerable<TRecord>
+	: ScriptableObject, ObjectModel.IReadOnlyList<TRecord>, IEnumerable<TRecord>
 	where TKey: System.IComparable
 	where TRecord: IRecord<TKey> {
 		[SerializeField]
