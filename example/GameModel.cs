@@ -13,7 +13,7 @@ namespace Example
         public static AntSystemModel Create()
         {
             AntSystemModel model = ScriptableObject.CreateInstance<AntSystemModel>();
-            model.WinningAntCount = 400;
+            model.WinningAntCount = 350;
 
             model.AntTypes.Add(new AntTypeRecord("Red") { Description = "Fierce red ants: quick to fight, slow to grow." });
             model.AntTypes.Add(new AntTypeRecord("Black") { Description = "Patient black ants: hard workers with a big appetite." });
@@ -27,9 +27,11 @@ namespace Example
             forest.MarkCanTravelTo(garden);
 
             Level(model, 100, "Your colony outgrew its first tunnels!", LevelUp(VariableContext.Player, "HatchFactor", 0.001f, "Nurses hatch more eggs."));
-            Level(model, 150, "Your colony is a force in the neighbourhood!", LevelUp(VariableContext.Resources, "Gems", 2f, "+2 gems."));
-            Level(model, 250, "Your colony rules the garden!", LevelUp(VariableContext.Player, "ForageFactor", 0.01f, "Scouts find more food."));
-            Level(model, 400, "Your colony is an empire!");
+            Level(model, 130, "Your colony is a force in the neighbourhood!", LevelUp(VariableContext.Resources, "Gems", 2f, "+2 gems."));
+            Level(model, 170, "Your colony rules the garden!", LevelUp(VariableContext.Player, "ForageFactor", 0.01f, "Scouts find more food."));
+            Level(model, 220, "Your colony is the talk of the forest!", LevelUp(VariableContext.Player, "DigFactor", 0.005f, "Workers dig faster."));
+            Level(model, 280, "Your colony is nearly an empire!", LevelUp(VariableContext.Resources, "Gems", 3f, "+3 gems."));
+            Level(model, 350, "Your colony is an empire!");
 
             float[] low = { 20, 24, 35, 45, 55, 64, 70, 68, 60, 48, 38, 26 };
             for (int month = 1; month <= 12; month++)
@@ -69,9 +71,9 @@ namespace Example
             spiderAttack.enemyId = 1;
             EventRecord armyAttack = Event(model, "An army of red ants marches in!", 0.05f, "event_battle", "event_army");
             armyAttack.enemyId = 2;
-            EventRecord eggs = Event(model, "The queen lays a clutch of eggs.", 0.1f, "event_good", "event_queen");
+            EventRecord eggs = Event(model, "The queen lays a clutch of eggs.", 0.15f, "event_good", "event_queen");
             eggs.lifetimeBonus = true;
-            eggs.resourceModifiers.population = new Modifier(ValueType.Numeric, 1f);
+            eggs.resourceModifiers.population = new Modifier(ValueType.Numeric, 3f);
             Event(model, "Scouts find a fallen apple.", 0.2f, "event_good", "event_apple").resourceModifiers.food = new Modifier(ValueType.Numeric, 25f);
             EventRecord flood = Event(model, "Heavy rain floods a tunnel.", 0.15f, "event_bad", "event_flood");
             flood.resourceModifiers.nest = new Modifier(ValueType.Percentage, -0.1f);

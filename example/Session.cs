@@ -114,13 +114,13 @@ namespace Example
         }
 
         /// <summary>
-        /// Finds an active object by name, or by a path from a root; "Name#2" is the second active
-        /// object of that name.
+        /// Finds an active object by name, or by a path that starts at any object; "Name#2" is the
+        /// second active object of that name.
         /// </summary>
         public static GameObject Find(string path)
         {
             string[] parts = path.Split('/');
-            GameObject current = Pick(parts.Length == 1 ? Host.Objects() : Host.Roots(), parts[0]);
+            GameObject current = Pick(Host.Objects(), parts[0]);
             for (int i = 1; i < parts.Length && current != null; i++)
             {
                 current = Pick(Children(current), parts[i]);

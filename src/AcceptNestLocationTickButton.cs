@@ -20,7 +20,7 @@ namespace AntWar
                 {
                     // Owning the passport purchase waives the gem cost; without it the gems are
                     // spent before the new location loads.
-                    if (Unibiller.GetPurchaseCount("com.example.antwar.passport") == 0)
+                    if (Unibiller.GetPurchaseCount("com.selmerex.antwar.passport") == 0)
                     {
                         player.SpendGems(location.GemCost);
                     }

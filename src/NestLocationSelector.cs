@@ -100,7 +100,7 @@ namespace AntWar
 
             // The free pass icon shows only when the purchase count is exactly 1; any other count
             // shows the gem cost instead.
-            if (Unibiller.GetPurchaseCount("com.example.antwar.passport") == 1)
+            if (Unibiller.GetPurchaseCount("com.selmerex.antwar.passport") == 1)
             {
                 _popupFreePassIcon.gameObject.SetActive(true);
                 _popupGemCostIcon.gameObject.SetActive(false);

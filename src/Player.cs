@@ -883,6 +883,9 @@ namespace AntWar
 			
 			// Upgrades
 			AntWarPrefs.GetDictionaryStringInt("player.upgrades", _upgrades);
+
+			// Recalculate job counts
+			UpdateAntCounts();
 		}
 
 		public void OnBeginDay()

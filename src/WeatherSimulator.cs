@@ -112,12 +112,12 @@ namespace AntWar
 
             if (primaryIsEven)
             {
-                if (weights.ExtremeHighChance <= UnityEngine.Random.value)
+                if (UnityEngine.Random.value < weights.ExtremeHighChance)
                     temperature += weights.ExtremeHighTemp;
             }
             else
             {
-                if (weights.ExtremeLowChance <= UnityEngine.Random.value)
+                if (UnityEngine.Random.value < weights.ExtremeLowChance)
                     temperature -= weights.ExtremeLowTemp;
             }
 

@@ -187,7 +187,7 @@ public class UIToggle : MonoBehaviour
             {
                 foreach (UIToggle other in s_List.ToArray())
                 {
-                    if (other != this && other.group == group && other.mIsActive)
+                    if (other != null && other != this && other.group == group && other.mIsActive)
                     {
                         other.value = false;
                     }
