@@ -130,10 +130,14 @@ namespace Example
 
         static GameObject Pick(IEnumerable<GameObject> candidates, string part)
         {
-            int hash = part.LastIndexOf('#');
+            string name = part;
             int index = 1;
-            string name = hash > 0 && int.TryParse(part.Substring(hash + 1), out index) ? part.Substring(0, hash) : part;
-            index = name == part ? 1 : index;
+            int hash = part.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(part.Substring(hash + 1), out int number))
+            {
+                name = part.Substring(0, hash);
+                index = number;
+            }
             foreach (GameObject candidate in candidates)
             {
                 if (candidate.activeInHierarchy && candidate.name == name && --index == 0)

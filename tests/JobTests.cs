@@ -308,16 +308,11 @@ namespace Tests
         [Fact]
         public void PausingSavesTheGameAndTheNextStartResumesIt()
         {
-            string dataPath;
-            int population, offence;
-            using (Play play = new Play())
-            {
-                play.NewGame().Do("press Jobs Tab", "press Defenders", "pause");
-                dataPath = play.DataPath;
-                population = Player.Current.Resources.Population;
-                offence = Player.Current.TotalColonyOffence;
-            }
-            using Play next = new Play(seed: 9, dataPath: dataPath);
+            using Play play = new Play();
+            play.NewGame().Do("press Jobs Tab", "press Defenders", "pause");
+            int population = Player.Current.Resources.Population;
+            int offence = Player.Current.TotalColonyOffence;
+            using Play next = new Play(seed: 9, dataPath: play.DataPath);
             Assert.False(Play.Active("Menu/New Game"));
             next.Do("press Resume", "press Jobs Tab");
             Assert.Equal("yard", Application.loadedLevelName);

@@ -109,6 +109,7 @@ namespace Tests
             AntWarPrefs.GetResourceMetrics("resources", read);
             Assert.Equal("", ResourceMetrics.Diff(resources, read));
             Assert.Equal(0.25f, read.Defence);
+            Directory.Delete(dataPath, true);
         }
     }
 }

@@ -59,6 +59,10 @@ namespace Tests
 
         public void Dispose()
         {
+            if (Directory.Exists(DataPath))
+            {
+                Directory.Delete(DataPath, true);
+            }
             Assert.Empty(Host.Exceptions);
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using AntWar;
 using AntWar.Model;
 using UnityEngine;
@@ -24,7 +25,7 @@ namespace Tests
             player.SoldierJobAllocation = 0.5f;
             Assert.Equal(new[] { 0.3f, 0.125f, 0.075f }, new[] { player.ScoutJobAllocation, player.NurseJobAllocation, player.WorkerJobAllocation }, new Near());
             Assert.Equal(0f, player.UnallocatedJobPercentage);
-            Assert.Equal(player.Resources.Population, Array.ConvertAll(Counts(player), c => c)[0] + Counts(player)[1] + Counts(player)[2] + Counts(player)[3]);
+            Assert.Equal(player.Resources.Population, Counts(player).Sum());
 
             player.NurseJobAllocation = 1.00001f;
             Assert.Equal(1f, player.NurseJobAllocation);

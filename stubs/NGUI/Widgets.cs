@@ -217,16 +217,11 @@ public class UIScrollView : MonoBehaviour
 
     void Start() => mStarted = true;
 
+    /// <summary>No scrollbars are drawn here, so there is nothing to move.</summary>
     public void UpdateScrollbars(bool recalculateBounds) { }
 
-    public void SetDragAmount(float x, float y, bool updateScrollbars)
-    {
-        dragAmount = new Vector2(Mathf.Clamp01(x), Mathf.Clamp01(y));
-        if (updateScrollbars)
-        {
-            UpdateScrollbars(false);
-        }
-    }
+    /// <summary>How far the content is scrolled, 0 to 1 on each axis.</summary>
+    public void SetDragAmount(float x, float y, bool updateScrollbars) => dragAmount = new Vector2(Mathf.Clamp01(x), Mathf.Clamp01(y));
 }
 
 public class UICamera : MonoBehaviour

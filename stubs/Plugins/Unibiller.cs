@@ -95,6 +95,8 @@ public static class Unibiller
     internal static void Reset()
     {
         Initialised = false;
+        onBillerReady = null;
+        onPurchaseComplete = null;
         s_Inventory.Clear();
         s_PurchaseCounts.Clear();
     }

@@ -26,7 +26,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static int loadedLevel { get; internal set; } = -1;
         public static string loadedLevelName { get; internal set; } = string.Empty;
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
         public static bool isEditor => false;
@@ -78,11 +77,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
     }
 
     public static class Input

@@ -12,8 +12,6 @@ namespace UnityEngine
         internal bool m_Asset;
         internal bool m_Kept;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;

@@ -70,7 +70,6 @@ namespace UnityEngine
             Time.Reset();
             Input.s_Down.Clear();
             Input.s_Up.Clear();
-            Application.loadedLevel = -1;
             Application.loadedLevelName = string.Empty;
             Application.platform = platform;
             Application.persistentDataPath = dataPath;
@@ -515,7 +514,6 @@ namespace UnityEngine
                     DestroyNow(root);
                 }
             }
-            Application.loadedLevel = index;
             Application.loadedLevelName = s_Scenes[index].Key;
             LevelLoaded?.Invoke(Application.loadedLevelName);
             s_Loading++;

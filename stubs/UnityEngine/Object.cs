@@ -3,7 +3,6 @@
 // cloning, destroying, scenes, frames) is done by Host.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
 namespace UnityEngine
@@ -49,11 +48,6 @@ namespace UnityEngine
         public override int GetHashCode()
         {
             return RuntimeHelpers.GetHashCode(this);
-        }
-
-        public override string ToString()
-        {
-            return name;
         }
 
         public static void Destroy(Object obj)
