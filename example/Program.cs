@@ -16,18 +16,18 @@ namespace Example
             string dataPath = Session.DefaultDataPath;
             int? seed = null;
             RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-            for (int i = 0; i < args.Length; i++)
+            for (int i = 0; i < args.Length; i += 2)
             {
-                string value = i + 1 < args.Length ? args[++i] : null;
-                if (args[i - 1] == "--seed" && int.TryParse(value, out int number))
+                string option = args[i], value = i + 1 < args.Length ? args[i + 1] : null;
+                if (option == "--seed" && int.TryParse(value, out int number))
                 {
                     seed = number;
                 }
-                else if (args[i - 1] == "--platform" && Enum.TryParse(value, true, out RuntimePlatform chosen))
+                else if (option == "--platform" && Enum.TryParse(value, true, out RuntimePlatform chosen))
                 {
                     platform = chosen;
                 }
-                else if (args[i - 1] == "--data" && value != null)
+                else if (option == "--data" && value != null)
                 {
                     dataPath = value;
                 }

@@ -165,15 +165,14 @@ namespace Example
             Describe(Host.Roots(), string.Empty);
         }
 
+        /// <summary>Objects that share a name with an active sibling are told apart as Name#1, Name#2...</summary>
         void Describe(IEnumerable<GameObject> objects, string parentPath)
         {
-            Dictionary<string, int> seen = new Dictionary<string, int>();
             List<GameObject> active = new List<GameObject>(objects).FindAll(o => o.activeInHierarchy);
             foreach (GameObject gameObject in active)
             {
-                seen[gameObject.name] = seen.TryGetValue(gameObject.name, out int count) ? count + 1 : 1;
-                bool repeated = active.FindAll(o => o.name == gameObject.name).Count > 1;
-                string path = parentPath + gameObject.name + (repeated ? "#" + seen[gameObject.name] : string.Empty);
+                List<GameObject> namesakes = active.FindAll(o => o.name == gameObject.name);
+                string path = parentPath + gameObject.name + (namesakes.Count > 1 ? "#" + (namesakes.IndexOf(gameObject) + 1) : string.Empty);
                 string details = Details(gameObject);
                 if (details.Length > 0)
                 {
@@ -186,17 +185,17 @@ namespace Example
         static string Details(GameObject gameObject)
         {
             StringBuilder details = new StringBuilder();
-            foreach (UIWidget widget in gameObject.GetComponents<UIWidget>())
+            foreach (UIWidget widget in Array.FindAll(gameObject.GetComponents<UIWidget>(), w => w.enabled))
             {
-                if (widget.enabled && widget is UILabel label)
+                if (widget is UILabel label)
                 {
                     details.Append(" \"").Append(label.text.Replace("\n", " | ")).Append('"');
                 }
-                if (widget.enabled && widget is UISprite sprite)
+                if (widget is UISprite sprite)
                 {
                     details.Append(" sprite=").Append(sprite.spriteName);
                 }
-                if (widget.enabled && widget.color != Color.white && (widget is UILabel || widget is UISprite))
+                if (widget.color != Color.white)
                 {
                     details.Append(" color=").Append(NGUIMath.DecimalToHex(NGUIMath.ColorToInt(widget.color) >> 8));
                 }

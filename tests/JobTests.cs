@@ -179,7 +179,9 @@ namespace Tests
         public void ADeadColonyGetsTheGameOverPopupDropsALevelAndStartsAgain()
         {
             using Play play = new Play();
-            play.NewGame().Do("press Jobs Tab");
+            play.NewGame();
+            Game.Current.LoadLocationScene("garden");
+            play.Do("press Jobs Tab");
             Player player = Player.Current;
             player.Level = Game.Model.Levels.Lookup(2);
             player.Resources.Population = 2;
@@ -190,6 +192,8 @@ namespace Tests
             Assert.EndsWith("You drop to level 1 from level 2.", Play.Text("GUI(Clone)/Message/Text"));
             Assert.Equal(1, player.Level.LevelNumber);
             Assert.InRange(player.Resources.Population, 60, 70);
+            Assert.Equal("yard", Application.loadedLevelName);
+            Assert.True(Play.Active("Content/Ant Hill"));
             play.Do("press Close");
             Assert.False(Play.Active("GUI(Clone)/Message"));
         }
