@@ -1,4 +1,3 @@
-using AntWar;
 using AntWar.Model;
 using UnityEngine;
 using ValueType = AntWar.Model.ValueType;
