@@ -53,16 +53,21 @@ namespace Tests
             AntSystemModel model = ScriptableObject.CreateInstance<AntSystemModel>();
             LocationRecord yard = new LocationRecord("yard");
             LocationRecord garden = new LocationRecord("garden");
+            LocationRecord shed = new LocationRecord("shed");
             model.Locations.Add(yard);
             model.Locations.Add(garden);
+            model.Locations.Add(shed);
             yard.MarkCanTravelTo(garden);
             yard.MarkCanTravelTo("moon");
+            yard.MarkCanTravelTo("mars");
+            yard.MarkCanTravelTo(shed);
             garden.MarkCanTravelTo(yard);
             garden.MarkCanTravelTo(yard, false);
             Assert.False(garden.CanTravelTo(yard));
 
             model.Locations.CleanupAdjacencyData();
-            Assert.Equal(new[] { "garden" }, new List<string>(yard.TravelDestinations));
+            Assert.Equal(new[] { "garden", "shed" }, new List<string>(yard.TravelDestinations));
+            Assert.Empty(shed.TravelDestinations);
             Assert.True(yard.CanTravelTo("garden"));
         }
 

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace AntWar.Model
 {
     /// <summary>
@@ -16,13 +18,13 @@ namespace AntWar.Model
 
         /// <summary>
         /// Removes route entries whose destination name is no longer a key in this store. Routes to
-        /// valid locations are kept.
+        /// valid locations are kept. A copy of the routes is walked, as each removal shifts the list.
         /// </summary>
         public void CleanupAdjacencyData()
         {
             foreach (LocationRecord record in this)
             {
-                foreach (string key in record.TravelDestinations)
+                foreach (string key in new List<string>(record.TravelDestinations))
                 {
                     if (!ContainsKey(key))
                     {

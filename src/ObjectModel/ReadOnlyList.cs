@@ -5,7 +5,7 @@ namespace AntWar.ObjectModel
 {
     /// <summary>
     /// Read-only view over a list. It does not copy, so changes made to the original list show
-    /// through. A null list fails on first use.
+    /// through. A null list reads as empty.
     /// </summary>
     public sealed class ReadOnlyList<T> : IReadOnlyList<T>
     {
@@ -40,7 +40,7 @@ namespace AntWar.ObjectModel
 
             public bool MoveNext()
             {
-                return ++_currentIndex < _list.Count;
+                return _list != null && ++_currentIndex < _list.Count;
             }
 
             public void Reset()
@@ -63,7 +63,7 @@ namespace AntWar.ObjectModel
 
         public int Count
         {
-            get { return _list.Count; }
+            get { return _list == null ? 0 : _list.Count; }
         }
 
         public T this[int index]
