@@ -990,9 +990,9 @@ namespace AntWar
 		{
 			// Player has beat the game if the population is now bigger than the 'winning ant count' in the model
 			ResourceMetrics metrics = Resources;
-			// Below the current level's cap nothing happens; at or above it the player either wins
-			// or levels up.
-			if (metrics.Population < Level.MaximumPopulation)
+			// Up to the current level's cap nothing happens; past it the player either wins or
+			// levels up.
+			if (metrics.Population <= Level.MaximumPopulation)
 			{
 				return;
 			}

@@ -177,6 +177,29 @@ namespace Tests
         }
 
         [Fact]
+        public void AColonyAtItsLevelsMaximumStaysOnThatLevelAlsoAfterAResume()
+        {
+            using Play play = new Play();
+            play.NewGame().Do("press Jobs Tab");
+            Player player = Player.Current;
+            player.HatchFactor = 0f;
+            player.Resources.Food = 1000;
+            player.Level = Game.Model.Levels.Lookup(2);
+            player.Resources.Population = 130;
+            play.Do("press Start Day", "wait 6", "press Return To Colony");
+            Assert.Equal(130, player.Resources.Population);
+            Assert.Equal(2, player.Level.LevelNumber);
+
+            play.Do("pause");
+            using Play next = new Play(dataPath: play.DataPath);
+            next.Do("press Resume");
+            Assert.Equal(2, Player.Current.Level.LevelNumber);
+            Player.Current.Resources.Population = 131;
+            Player.Current.OnEndDay();
+            Assert.Equal(3, Player.Current.Level.LevelNumber);
+        }
+
+        [Fact]
         public void TheNestMovesOnlyAlongRoutesAtTheRightLevelForGemsOrAPassport()
         {
             using Play play = new Play();
