@@ -20,10 +20,10 @@ namespace Example
 
         static readonly string[] SpriteNames =
         {
-            "0", "button", "panel", "bar", "ant", "ant_hill", "ant_marching", "dark_sky", "building", "gem", "level",
+            "0", "button", "plus", "minus", "panel", "bar", "ant", "ant_hill", "ant_marching", "dark_sky", "building", "gem", "level",
             "free_pass", "location", "location_marker", "sound_on", "sound_off", "cycle_temp_to_c", "cycle_temp_to_f",
             "head_Red", "head_Black", "enemy_spider", "enemy_army", "hit", "miss",
-            "event_spider", "event_army", "event_queen", "event_apple", "event_flood", "event_gem",
+            "event_spider", "event_army", "event_queen", "event_apple", "event_flood", "event_gem", "event_tunnel",
             "weather_clear", "weather_flurries", "weather_scattered_storms", "weather_showers", "weather_partly_cloudy",
             "weather_ice_storm", "weather_snow", "weather_hail", "weather_storms", "weather_rain", "weather_cloudy",
             "clouds_dark", "clouds_fluffy", "rainbow", "lightning", "hail", "rain", "ice_storm", "snow",

@@ -13,6 +13,7 @@ namespace Example
         {
             AntSystemModel model = ScriptableObject.CreateInstance<AntSystemModel>();
             model.WinningAntCount = 350;
+            model.UpkeepDebtMultiplier = 0.5f;
 
             model.AntTypes.Add(new AntTypeRecord("Red") { Description = "Fierce red ants: quick to fight, slow to grow." });
             model.AntTypes.Add(new AntTypeRecord("Black") { Description = "Patient black ants: hard workers with a big appetite." });
@@ -25,7 +26,7 @@ namespace Example
             garden.MarkCanTravelTo(forest);
             forest.MarkCanTravelTo(garden);
 
-            Level(model, 100, "Your colony outgrew its first tunnels!", LevelUp(VariableContext.Player, "HatchFactor", 0.001f, "Nurses hatch more eggs."));
+            Level(model, 100, "Your colony outgrew its first tunnels!", LevelUp(VariableContext.Player, "HatchFactor", 0.075f, "Nurses hatch more eggs."));
             Level(model, 130, "Your colony is a force in the neighbourhood!", LevelUp(VariableContext.Resources, "Gems", 2f, "+2 gems."));
             Level(model, 170, "Your colony rules the garden!", LevelUp(VariableContext.Player, "ForageFactor", 0.01f, "Scouts find more food."));
             Level(model, 220, "Your colony is the talk of the forest!", LevelUp(VariableContext.Player, "DigFactor", 0.005f, "Workers dig faster."));
@@ -49,7 +50,8 @@ namespace Example
 
             EnemyRecord spider = new EnemyRecord(1) { Name = "Spider", DefeatMessage = "The spider scuttles away!", Tags = new[] { "bug" } };
             spider.spriteName = "enemy_spider";
-            spider.initialHitPoints = new DeltaValue(ValueType.Percentage, 0.1f, ValueType.Numeric, 2f);
+            // A fixed size, as rolled from a dying colony a spider could start with no hit points.
+            spider.initialHitPoints = new DeltaValue(5f, 2f);
             spider.defeatHitPointPercentage = 0.25f;
             spider.attack = new DeltaValue(4f, 2f);
             spider.defence = 0.2f;
@@ -70,20 +72,23 @@ namespace Example
             spiderAttack.enemyId = 1;
             EventRecord armyAttack = Event(model, "An army of red ants marches in!", 0.05f, "event_battle", "event_army");
             armyAttack.enemyId = 2;
-            EventRecord eggs = Event(model, "The queen lays a clutch of eggs.", 0.15f, "event_good", "event_queen");
-            eggs.lifetimeBonus = true;
-            eggs.resourceModifiers.population = new Modifier(ValueType.Numeric, 3f);
-            Event(model, "Scouts find a fallen apple.", 0.2f, "event_good", "event_apple").resourceModifiers.food = new Modifier(ValueType.Numeric, 25f);
+            Event(model, "The queen lays a clutch of eggs.", 0.2f, "event_good", "event_queen").resourceModifiers.population = new Modifier(ValueType.Percentage, 0.06f);
+            Event(model, "Scouts find a fallen apple.", 0.05f, "event_good", "event_apple").resourceModifiers.food = new Modifier(ValueType.Numeric, 10f);
             EventRecord flood = Event(model, "Heavy rain floods a tunnel.", 0.15f, "event_bad", "event_flood");
             flood.resourceModifiers.nest = new Modifier(ValueType.Percentage, -0.1f);
             flood.resourceModifiers.population = new Modifier(ValueType.Numeric, -3f);
             Event(model, "A shiny gem turns up in the dirt.", 0.05f, "event_gem", "event_gem").resourceModifiers.gems = new Modifier(ValueType.Numeric, 1f);
+            // The one lasting bonus grows the nest, not the colony, so a colony that finds no food
+            // starves out.
+            EventRecord tunnel = Event(model, "Workers break into an old mole tunnel.", 0.1f, "event_good", "event_tunnel");
+            tunnel.lifetimeBonus = true;
+            tunnel.resourceModifiers.nest = new Modifier(ValueType.Numeric, 5f);
 
             // Every record of every store scales every event; the army stays away at level 1, the
             // forest draws spiders and rain brings floods.
             foreach (EventChanceModifierRecord record in Records(model))
             {
-                record.EventChanceModifiers = new float[] { 1f, 1f, 1f, 1f, 1f, 1f };
+                record.EventChanceModifiers = new float[] { 1f, 1f, 1f, 1f, 1f, 1f, 1f };
             }
             model.Levels.Lookup(1).EventChanceModifiers[1] = 0f;
             forest.EventChanceModifiers[0] = 2f;

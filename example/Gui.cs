@@ -98,9 +98,10 @@ namespace Example
             {
                 foreach (float delta in new[] { 0.05f, -0.05f })
                 {
-                    AdjustJobAllocationButton button = Button(job + (delta > 0 ? " +" : " -"), tab, delta > 0 ? "+" : "-").AddComponent<AdjustJobAllocationButton>();
-                    button.jobName = job.ToLowerInvariant();
-                    button.delta = delta;
+                    // No caption: the script hides a button it can't apply by turning off its sprite.
+                    GameObject button = Sprite(job + (delta > 0 ? " +" : " -"), tab, delta > 0 ? "plus" : "minus").gameObject;
+                    button.AddComponent<Collider>();
+                    button.Add<AdjustJobAllocationButton>(("jobName", job.ToLowerInvariant()), ("delta", delta));
                 }
             }
             Preset(tab, "Balanced", 0.25f, 0.25f, 0.25f, 0.25f);

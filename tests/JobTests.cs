@@ -74,8 +74,9 @@ namespace Tests
             play.Do("press Defenders");
             Assert.Equal(new[] { "20%", "20%", "10%", "50%" }, Array.ConvertAll(new[] { "Scouts", "Nurses", "Workers", "Soldiers" }, job => Play.Text(Jobs + job)));
             Assert.True(Play.Active(Colony + "Start Day"));
-            play.Do("press Soldier +");
+            play.Do("press Soldier +", "show");
             Assert.Contains("can't be pressed now", play.Output.ToString());
+            Assert.DoesNotContain(Jobs + "Soldier +", play.Output.ToString());
         }
 
         [Fact]
@@ -170,24 +171,28 @@ namespace Tests
             Assert.True(Play.Active("GUI(Clone)/Level Up"));
             Assert.Equal("2", Play.Text("GUI(Clone)/Level Up/Level"));
             Assert.Equal("Your colony outgrew its first tunnels!\n\nNurses hatch more eggs.", Play.Text("GUI(Clone)/Level Up/Message"));
-            Assert.Equal(hatchFactor + 0.001f, player.HatchFactor, 5);
+            Assert.Equal(hatchFactor + 0.075f, player.HatchFactor, 5);
             play.Do("press Continue");
             Assert.True(Play.Active("GUI(Clone)/Day/Return To Colony"));
         }
 
         [Fact]
-        public void ADeadColonyGetsTheGameOverPopupDropsALevelAndStartsAgain()
+        public void AColonyLeftWithoutScoutsAndNursesDiesOutDropsALevelAndStartsAgainAtTheYard()
         {
-            using Play play = new Play();
-            play.NewGame();
-            Game.Current.LoadLocationScene("garden");
-            play.Do("press Jobs Tab");
+            using Play play = new Play(seed: 5);
+            play.NewGame(events: true).Do("press Jobs Tab");
             Player player = Player.Current;
-            player.Level = Game.Model.Levels.Lookup(2);
-            player.Resources.Population = 2;
-            Game.Model.Events[4].chance = 1f;
-            play.Do("press Start Day", "wait 1.2");
-            Assert.True(Play.Active("GUI(Clone)/Message"));
+            for (int day = 0; day < 15 && player.Level.LevelNumber < 2; day++)
+            {
+                PlayADay(play);
+            }
+            play.Do("hold Scout - 6", "hold Nurse - 3", "hold Worker + 8", "press Nest Tab", "press Garden", "press Accept");
+            Assert.Equal("garden", Application.loadedLevelName);
+            Assert.Equal(new[] { 0, 0, player.Resources.Population, 0 }, new[] { player.ScoutAntCount, player.NurseAntCount, player.WorkerAntCount, player.SoldierAntCount });
+            for (int day = 0; day < 30 && !Play.Active("GUI(Clone)/Message"); day++)
+            {
+                PlayADay(play);
+            }
             Assert.Equal("Game Over", Play.Text("GUI(Clone)/Message/Title"));
             Assert.EndsWith("You drop to level 1 from level 2.", Play.Text("GUI(Clone)/Message/Text"));
             Assert.Equal(1, player.Level.LevelNumber);
@@ -196,6 +201,18 @@ namespace Tests
             Assert.True(Play.Active("Content/Ant Hill"));
             play.Do("press Close");
             Assert.False(Play.Active("GUI(Clone)/Message"));
+        }
+
+        /// <summary>A day as a player plays it, fighting each battle, up to a Game Over popup.</summary>
+        static void PlayADay(Play play)
+        {
+            foreach (string command in new[] { "press Start Day", "wait 6", "press Auto Battle", "wait 5", "press Continue", "wait 6", "press Continue", "press Continue", "press Return To Colony" })
+            {
+                if (!Play.Active("GUI(Clone)/Message"))
+                {
+                    play.Do(command);
+                }
+            }
         }
 
         [Fact]

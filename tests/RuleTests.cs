@@ -164,7 +164,7 @@ namespace Tests
             Assert.Equal(3, player.Level.LevelNumber);
             Assert.Equal("3", Play.Text("GUI(Clone)/Level Up/Level"));
             Assert.Equal("Your colony is a force in the neighbourhood!\n\n+2 gems.", Play.Text("GUI(Clone)/Level Up/Message"));
-            Assert.Equal(hatchFactor + 0.001f, player.HatchFactor, 5);
+            Assert.Equal(hatchFactor + 0.075f, player.HatchFactor, 5);
             Assert.Equal(gems + 2, player.Resources.Gems);
             Assert.Equal(ratingEvents, UniRate.Instance.eventCount);
 
