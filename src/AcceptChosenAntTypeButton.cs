@@ -6,10 +6,15 @@ namespace AntWar
     public class AcceptChosenAntTypeButton : MonoBehaviour
     {
         /// <summary>
-        /// Starts a new game with the selected type and records the choice for analytics.
+        /// Starts a new game with the selected type and records the choice for analytics, on press
+        /// down only.
         /// </summary>
-        private void OnPress()
+        private void OnPress(bool isPressed)
         {
+            if (!isPressed)
+            {
+                return;
+            }
             Game.StartNew(ChooseAntTypeSelector.Instance.ChosenAntType);
             GA.API.Design.NewEvent("Player:AntType:" + ChooseAntTypeSelector.Instance.ChosenAntType);
         }

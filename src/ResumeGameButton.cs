@@ -16,10 +16,11 @@ namespace AntWar
             }
         }
 
-        private void OnPress()
+        private void OnPress(bool isPressed)
         {
-            // Checked again because the resumable state can change after OnEnable.
-            if (Game.CanResumePersisted)
+            // Checked again because the resumable state can change after OnEnable. Acts on press
+            // down only, so a single tap resumes once.
+            if (isPressed && Game.CanResumePersisted)
             {
                 Game.ResumePersisted();
             }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using AntWar;
 using AntWar.Model;
+using AntWar.Store;
 using UnityEngine;
 using Xunit;
 
@@ -253,7 +254,10 @@ namespace Tests
         public void TheStoreSellsForGemsStepsThroughStagesAndShowsBoughtUpgrades()
         {
             using Play play = new Play();
-            play.NewGame().Do("press Store Tab");
+            play.NewGame();
+            // An entry with no stages yet presents nothing, and the entries after it still show.
+            Game.GUI.GetComponentsInChildren<StoreListingGenerator>(true)[0].Entries.Insert(0, new StoreListingEntry());
+            play.Do("press Store Tab");
             Player player = Player.Current;
             int gems = player.Resources.Gems;
             float hatchFactor = player.HatchFactor;

@@ -44,7 +44,9 @@ namespace Tests
 
             model.Levels.Remove(1);
             Assert.Equal(new[] { 1, 2 }, new[] { model.Levels[0].LevelNumber, model.Levels[1].LevelNumber });
-            Assert.Equal(100, model.Levels[0].MaximumPopulation);
+            Assert.Equal(100, model.Levels.Lookup(1).MaximumPopulation);
+            Assert.Equal(101, model.Levels[1].MinimumPopulation);
+            Assert.Equal(3, model.Levels.Add(300).LevelNumber);
         }
 
         [Fact]
@@ -57,6 +59,7 @@ namespace Tests
             model.Locations.Add(yard);
             model.Locations.Add(garden);
             model.Locations.Add(shed);
+            Assert.Empty(yard.TravelDestinations);
             yard.MarkCanTravelTo(garden);
             yard.MarkCanTravelTo("moon");
             yard.MarkCanTravelTo("mars");

@@ -286,6 +286,9 @@ namespace Tests
             Assert.Equal(45, resources.Food);
             Modify(VariableContext.Resources, "Food", ValueType.Numeric, 2f, VariableOperation.Divide);
             Assert.Equal(22, resources.Food);
+            resources.NestSize = 0;
+            Modify(VariableContext.Resources, "NestSize", ValueType.Percentage, 0.5f, VariableOperation.Divide);
+            Assert.Equal(0, resources.NestSize);
             Modify(VariableContext.BonusResources, "Gems", ValueType.Numeric, 4f, VariableOperation.Assign);
             Assert.Equal(4, Player.Current.BonusResources.Gems);
             Modify(VariableContext.Resources, "Food", ValueType.Numeric, 0f, VariableOperation.Assign);

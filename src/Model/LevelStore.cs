@@ -67,18 +67,20 @@ namespace AntWar.Model
         }
 
         /// <summary>
-        /// After a removal, levels are renumbered 1..Count in list order so the lookup of number -
-        /// 1 still finds the previous level.
+        /// After a removal, levels are renumbered 1..Count in list order, and keyed again by their
+        /// new numbers, so the lookup of number - 1 still finds the previous level.
         /// </summary>
         public override void Remove(int levelNumber)
         {
             base.Remove(levelNumber);
             List<LevelRecord> records = Records;
             int count = records.Count;
+            Map.Clear();
             {
                 for (int i = 0; i < count; i++)
                 {
                     records[i]._number = i + 1; // re-order level numbers
+                    Map[records[i]._number] = records[i];
                 }
             }
         }

@@ -77,9 +77,8 @@ namespace AntWar.Model
             {
                 if (_canTravelToReadOnly == null)
                 {
-                    // The wrapper is created once over the current list reference. If the list is
-                    // only created later by MarkCanTravelTo, this cached wrapper still holds the
-                    // earlier reference.
+                    // The wrapper is created once over the current list reference. MarkCanTravelTo
+                    // drops it when it creates the list, so the next read wraps the new list.
                     _canTravelToReadOnly = new ReadOnlyList<string>(_canTravelTo);
                 }
                 return _canTravelToReadOnly;
@@ -119,6 +118,7 @@ namespace AntWar.Model
             if (_canTravelTo == null)
             {
                 _canTravelTo = new List<string>();
+                _canTravelToReadOnly = null;
             }
             int index = _canTravelTo.IndexOf(otherLocationKey);
             // Adding an existing route or removing a missing one does nothing, so each name

@@ -69,9 +69,9 @@ namespace AntWar.Model
                     return value * modifierValue;
 
                 case VariableOperation.Divide:
-                    // A zero modifier value cannot reach this point, because Execute returns early
-                    // on it.
-                    return value / modifierValue;
+                    // Execute returns early on a zero modifier value, but a percentage of a zero
+                    // value is zero too; dividing zero leaves it as it is.
+                    return modifierValue != 0 ? value / modifierValue : value;
                 default:
                     Debug.LogError(string.Format("Unsupported variable operation '{0}'.", operation));
                     return value;

@@ -228,9 +228,8 @@ namespace AntWar.Store {
 
                 // Determine the item to display
                 StoreItem itemToPresent = nextStageIndex != -1 ? listingEntry.Stages[nextStageIndex].Item : null;
-                // LastStage is null for an entry with no stages, so this line throws when such an
-                // entry is maxed out.
-                if (!this.HideMaxedEntries && itemToPresent == null) {
+                // LastStage is null for an entry with no stages, which then presents nothing.
+                if (!this.HideMaxedEntries && itemToPresent == null && listingEntry.LastStage != null) {
                     // Hiding maxed items is not enabled and the last item in the entry is maxed
                     // Use the last item of the entry list if there is no next stage.
                     itemToPresent = listingEntry.LastStage.Item;
