@@ -16,6 +16,7 @@ namespace AntWar
         {
             // The upper limit is strict, so a point exactly on the curve counts as outside.
             return point.x >= 0
+                && point.x <= 1
                 && point.y <= 1
                 && point.y >= 0
                 && point.y < boundingCurve.Evaluate(point.x);

@@ -62,8 +62,8 @@ namespace AntWar {
 
         public void Log(string message)
         {
-            // Each message goes on its own line, with no leading newline.
-            if (LogBuilder.Length > 0)
+            // Each message goes on its own line, with no leading newline after the colour prefix.
+            if (LogBuilder.Length > (_clearFeedbackText ?? string.Empty).Length)
             {
                 LogBuilder.Append('\n');
             }

@@ -62,8 +62,8 @@ namespace AntWar {
 				return s_CachedTemperatureFormat;
 			}
 			set {
-				// Writes the preference only when the value actually changes.
-				if(value != s_CachedTemperatureFormat) {
+				// Writes the preference only when the value differs from the stored one.
+				if(value != TemperatureFormat) {
 					s_CachedTemperatureFormat = value;
 					AntWarPrefs.SetInt("temperatureFormat", value == TemperatureFormat.Celsius ? 1 : 0);
 				}

@@ -58,10 +58,10 @@ namespace AntWar
                 int soldierAllocation = Mathf.RoundToInt(_soldierAllocation * 100);
 
                 // adjust so that numbers total to 100%
-                int unallocated = Mathf.Max(0, 100 - scoutAllocation - nurseAllocation - workerAllocation - soldierAllocation);
-                // The lost points are only redistributed when the model says nothing is truly
-                // unallocated, so a real gap is still shown.
-                if (unallocated > 0 && Mathf.Approximately(player.UnallocatedJobPercentage, 0))
+                int unallocated = 100 - scoutAllocation - nurseAllocation - workerAllocation - soldierAllocation;
+                // The points lost or gained by rounding are only redistributed when the model says
+                // nothing is truly unallocated, so a real gap is still shown.
+                if (unallocated != 0 && Mathf.Approximately(player.UnallocatedJobPercentage, 0))
                 {
                     // The job whose rounding shifted it the most absorbs the remainder; ties fall
                     // through to soldier.

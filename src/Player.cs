@@ -589,9 +589,8 @@ namespace AntWar
 			{
 				// Sum up total defence of all 4 jobs
 				AntSystemModel model = Game.Model;
-				// Divides by population; with zero population this float division yields infinity
-				// or NaN rather than throwing.
-				float totalColonyDefence = Resources.Offence * Resources.Defence * ((float)Resources.NestSize / (float)Resources.Population);
+				// Divides by population, so a colony without ants has no defence beyond the leading 1.
+				float totalColonyDefence = Resources.Population == 0 ? 0f : Resources.Offence * Resources.Defence * ((float)Resources.NestSize / (float)Resources.Population);
 				float defence = 
 					(ScoutAntCount * model.AntJobs[(int)AntJobId.Scout].DefenceModifier * totalColonyDefence)
 					+ (NurseAntCount * model.AntJobs[(int)AntJobId.Nurse].DefenceModifier * totalColonyDefence)

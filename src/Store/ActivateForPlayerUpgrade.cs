@@ -15,8 +15,8 @@ namespace AntWar.Store
 			// Support targetless cases
 			if (target == null)
 			{
-				// With no target set, the first child is used; with no child either,
-				// CheckForActivate will hit a null target.
+				// With no target set, the first child is used; with no child either, there is
+				// nothing to activate.
 				if (transform.childCount > 0)
 				{
 					target = transform.GetChild(0).gameObject;
@@ -44,7 +44,10 @@ namespace AntWar.Store
 		{
 			// Active when the upgrade is at or above the required level, flipped when
 			// deactivateInstead is set.
-			target.SetActive(Player.Current.HasUpgrade(upgradeName, requiredUpgradeLevel) ? !deactivateInstead : deactivateInstead);
+			if (target != null)
+			{
+				target.SetActive(Player.Current.HasUpgrade(upgradeName, requiredUpgradeLevel) ? !deactivateInstead : deactivateInstead);
+			}
 		}
 	}
 }
