@@ -45,7 +45,12 @@ namespace Tests
         public void ANewGameOpensTheYardWithHowToPlayTheResourcesAndTheOutlook()
         {
             using Play play = new Play();
-            play.NewGame("Black");
+            play.Do("press New Game", "press Black");
+            // A quick tap brings NGUI's press and release in one frame; the game starts once.
+            Play.Find("Play").SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            Play.Find("Play").SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            play.Do("wait 0.1");
+            Assert.Single(play.Log.ToString().Split('\n'), line => line.Contains("Player:AntType:Black"));
             Assert.Equal("yard", Application.loadedLevelName);
             Assert.True(Play.Find(Colony + "Tabs/How To Play Tab").GetComponent<UIToggle>().value);
             Assert.True(Play.Active(Colony + "How To Play/Text"));
