@@ -86,11 +86,11 @@ namespace AntWar
             s_TipBuilder.Append(text);
         }
 
-        private string NextTip(Player day)
+        private string NextTip(Player player)
         {
             s_TipBuilder.Length = 0;
 
-            ResourceMetrics summary = day.Resources;
+            ResourceMetrics summary = player.Resources;
 
             // The nest-to-population ratio picks one tip: below 1 too small, below 1.25 grow,
             // above 1.6 good, and between 1.25 and 1.6 nothing. A population of zero makes the
@@ -111,7 +111,7 @@ namespace AntWar
 
             // Food that cannot cover a full day of ticks comes first; after that the checks are
             // food below half the nest size, then food above 90% of the nest size.
-            if (summary.Food < (day.RequiredFoodPerTick * Game.EventSimulator.EventsPerDay))
+            if (summary.Food < (player.RequiredFoodPerTick * Game.EventSimulator.EventsPerDay))
             {
                 AppendTip(Localization.LocalizeRandom("Tip.HungryAnts"));
             }
@@ -124,7 +124,7 @@ namespace AntWar
                 AppendTip(Localization.LocalizeRandom("Tip.NestWarning"));
             }
 
-            if (summary.Population > (int)(day.Level.MaximumPopulation * 0.9f))
+            if (summary.Population > (int)(player.Level.MaximumPopulation * 0.9f))
             {
                 AppendTip(Localization.LocalizeRandom("Tip.AlmostNextLevel"));
             }

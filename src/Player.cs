@@ -1050,14 +1050,14 @@ namespace AntWar
 
 			// Apply and add any modifiers from the level record
 			int levelUpModifierCount = previousLevel.levelUpModifiers.Count;
-			for (int s_ModifierIndex=0; s_ModifierIndex<levelUpModifierCount; s_ModifierIndex++)
+			for (int modifierIndex=0; modifierIndex<levelUpModifierCount; modifierIndex++)
 			{
-				LevelUpModifier modifier = previousLevel.levelUpModifiers[s_ModifierIndex];
+				LevelUpModifier modifier = previousLevel.levelUpModifiers[modifierIndex];
 				if (!string.IsNullOrEmpty(modifier.message))
 				{
 					// A modifier with an empty message still executes but adds no text; a spacer
 					// is only skipped for the first index, even if that one had no message.
-					if (s_ModifierIndex != 0)
+					if (modifierIndex != 0)
 					{
 						s_StringBuilder.Append("   ");
 					}

@@ -33,14 +33,14 @@ namespace AntWar
             Player player = Player.Current;
 
             // Nest height follows log10 of NestSize over twice WinningAntCount. With 100 winning
-            // ants the divisor is 200: a nest of 50 gives -134, 100 gives about -15, and 200 or
-            // more gives 104.
-            float defaultBattleLength = Game.Model.WinningAntCount * 2;
+            // ants the top nest size is 200: a nest of 50 gives -134, 100 gives about -15, and 200
+            // or more gives 104.
+            float topNestSize = Game.Model.WinningAntCount * 2;
             float nestSize = player.Resources.NestSize;
-            float loScale = nestSize / defaultBattleLength;
-            // Distance in decades from 50 to the divisor, so a nest of 50 maps to the bottom. A
-            // divisor of exactly 50 makes this 0 and the division undefined.
-            float absLoScale = Mathf.Abs(Mathf.Log10(50 / defaultBattleLength));
+            float loScale = nestSize / topNestSize;
+            // Distance in decades from 50 to the top nest size, so a nest of 50 maps to the
+            // bottom. A top nest size of exactly 50 makes this 0 and the division undefined.
+            float absLoScale = Mathf.Abs(Mathf.Log10(50 / topNestSize));
             // A nest of 0 or less would give an undefined log, so it maps straight to the bottom.
             float verticalAlphaLerp = Mathf.Clamp01(loScale > 0 ? (Mathf.Log10(loScale) + absLoScale) / absLoScale : 0);
 

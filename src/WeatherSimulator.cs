@@ -108,9 +108,9 @@ namespace AntWar
             var temperature = UnityEngine.Random.Range(weights.MinTemp, weights.MaxTemp);
 
             // 3. Randomize an extreme high or low based upon the extreme chances found in the weight configuration...
-            var primaryIsEven = AnarchyRandomUtility.RandomBool();
+            var tryHighExtreme = AnarchyRandomUtility.RandomBool();
 
-            if (primaryIsEven)
+            if (tryHighExtreme)
             {
                 if (UnityEngine.Random.value < weights.ExtremeHighChance)
                     temperature += weights.ExtremeHighTemp;
