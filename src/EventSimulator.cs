@@ -342,9 +342,7 @@ public class EventSimulator : MonoBehaviour, IPausableActionController
 
     public virtual void StepToNextDay()
     {
-        Game ag = Game.Current;
-
-        ag.DayNumber++;
+        Game.Current.DayNumber++;
 
         DoWeather();
     }
@@ -397,8 +395,7 @@ public class EventSimulator : MonoBehaviour, IPausableActionController
 
     public EventRecord GetRandomEvent()
     {
-        AntSystemModel m = Game.Model;
-        ReadOnlyList<EventRecord> events = m.Events;
+        ReadOnlyList<EventRecord> events = Game.Model.Events;
         SeasonRecord season = Game.Current.Season;
         SkyRecord sky = Game.WeatherSimulator.Sky;
         LevelRecord level = Player.Current.Level;

@@ -309,8 +309,7 @@ namespace AntWar {
 		}
 
 		public bool CheckForGameOver() {
-			bool result = Player.Current.Resources.Population == 0;
-			return result;
+			return Player.Current.Resources.Population == 0;
 		}
 
 		public void AutoHandleGameOver() {

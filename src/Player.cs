@@ -590,7 +590,7 @@ namespace AntWar
 				// Sum up total defence of all 4 jobs
 				AntSystemModel model = Game.Model;
 				// Divides by population, so a colony without ants has no defence beyond the leading 1.
-				float totalColonyDefence = Resources.Population == 0 ? 0f : Resources.Offence * Resources.Defence * ((float)Resources.NestSize / (float)Resources.Population);
+				float totalColonyDefence = Resources.Population == 0 ? 0f : Resources.Offence * Resources.Defence * ((float)Resources.NestSize / Resources.Population);
 				float defence = 
 					(ScoutAntCount * model.AntJobs[(int)AntJobId.Scout].DefenceModifier * totalColonyDefence)
 					+ (NurseAntCount * model.AntJobs[(int)AntJobId.Nurse].DefenceModifier * totalColonyDefence)

@@ -64,7 +64,7 @@ namespace AntWar
                 _food = resources.Food;
                 labelFood.text = _food.ToString();
 
-                progressFood.value = (float)_food / (float)_nestSize;
+                progressFood.value = (float)_food / _nestSize;
             }
 
             if (_gems != resources.Gems)
@@ -95,8 +95,8 @@ namespace AntWar
                 _nestSize = resources.NestSize;
                 labelNestSize.text = _nestSize.ToString();
 
-                progressFood.value = (float)_food / (float)_nestSize;
-                progressNestSize.value = (float)_nestSize / (float)player.MaximumNestSize;
+                progressFood.value = (float)_food / _nestSize;
+                progressNestSize.value = (float)_nestSize / player.MaximumNestSize;
             }
 
             if (_level != player.Level.LevelNumber || _population != resources.Population)
@@ -108,7 +108,7 @@ namespace AntWar
                 // while the label still shows the real count, e.g. "120 / 100".
                 var adjustedPopulation = Mathf.Min(resources.Population, player.Level.MaximumPopulation);
 
-                progressLevelProgress.value = (float)adjustedPopulation / (float)player.Level.MaximumPopulation;
+                progressLevelProgress.value = (float)adjustedPopulation / player.Level.MaximumPopulation;
                 progressLevelEndTriangle.enabled = adjustedPopulation == player.Level.MaximumPopulation;
             }
 

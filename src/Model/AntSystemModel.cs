@@ -240,7 +240,7 @@ namespace AntWar.Model {
 		{
 			int nextSize = Events.Count;
 			
-			foreach(T record in (IEnumerable<T>)collection) {
+			foreach(T record in collection) {
 				float[] modifiers = record.EventChanceModifiers;
 				AnarchyArrayUtility.Resize(ref modifiers, nextSize);
 				record.EventChanceModifiers = modifiers;
