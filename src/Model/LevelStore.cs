@@ -76,12 +76,10 @@ namespace AntWar.Model
             List<LevelRecord> records = Records;
             int count = records.Count;
             Map.Clear();
+            for (int i = 0; i < count; i++)
             {
-                for (int i = 0; i < count; i++)
-                {
-                    records[i]._number = i + 1; // re-order level numbers
-                    Map[records[i]._number] = records[i];
-                }
+                records[i]._number = i + 1; // re-order level numbers
+                Map[records[i]._number] = records[i];
             }
         }
     }
